@@ -47,14 +47,7 @@ namespace IxveRex {
             link.AutoSize = true;
             link.Location = new Point(22, 378);
             string url = c.server_url.TrimEnd('/') + "/privacy";
-            link.LinkClicked += new LinkLabelLinkClickedEventHandler((object param0, LinkLabelLinkClickedEventArgs param1) => {
-                // Only http(s) URLs are opened, so a server_url with another scheme cannot make
-                // Process.Start run something else.
-                if (!(url.StartsWith("http://", StringComparison.OrdinalIgnoreCase)
-                      || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))) return;
-                // A failure to launch a browser is ignored; the dialog stays open.
-                try { System.Diagnostics.Process.Start(url); } catch { }
-            });
+            link.LinkClicked += new LinkLabelLinkClickedEventHandler((object param0, LinkLabelLinkClickedEventArgs param1) => Ui.OpenUrl(url));
             Controls.Add(link);
 
             Button cancel = BtnSecondary(readOnly ? "关闭" : "退出");
