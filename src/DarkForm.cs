@@ -15,7 +15,6 @@ namespace IxveRex {
             ClientSize = new Size(w, h);
             BackColor = Light ? UiL.Bg : Ui.Bg;
             ForeColor = ThText;
-            SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
         }
 
         protected Color ThText { get { return Light ? UiL.Text : Ui.Text; } }
